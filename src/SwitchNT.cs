@@ -9,7 +9,7 @@ public class SwitchNT : NT
     
     void Start()
     {
-        
+        SendState = DefaltState;
     }
 
     void Update()

@@ -303,13 +303,15 @@ public class ComponentTests
         {
             SwitchNT sw = Add<SwitchNT>();
             sw.TableKey = "Sw";
+            sw.DefaltState = true;
             BoxCollider zone = sw.gameObject.AddComponent<BoxCollider>();
             zone.isTrigger = true;
             zone.size = new Vector3(2, 2, 2);
-            Rigidbody b = Body(0, 0, 0);
             Is(h, "Sw", "true");
-            b.transform.position = new Vector3(5, 0, 0);
+            Rigidbody b = Body(0, 0, 0);
             Is(h, "Sw", "false");
+            b.transform.position = new Vector3(5, 0, 0);
+            Is(h, "Sw", "true");
         }
     }
 
