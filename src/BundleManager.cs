@@ -210,6 +210,7 @@ public class BundleManager : MonoBehaviour
         } else if (commands[0].Equals("DisablePause"))
         {
             DemosManager.Instance.EnablePause = false;
+            Time.timeScale = 1;
         }else if (commands[0].Equals("Pause="))
         {
             DemosManager.Instance.EnablePause = true;

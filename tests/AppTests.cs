@@ -71,6 +71,9 @@ public class AppTests
             h.Until(() => Time.timeScale == 1);
             h.Frames(1);
             Assert.Equal(0, Time.timeScale);
+            h.Type("/DisablePause");
+            h.Frames(2);
+            Assert.Equal(1, Time.timeScale);
         }
     }
 
