@@ -4,6 +4,7 @@
  */
 using System;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using ProBuilder2.Common;
 using TMPro;
@@ -197,14 +198,10 @@ public class ComponentTests
     {
         using (var h = new Harness(true, Run, "n Lift 1"))
         {
-            MotorNT m = Add<MotorNT>();
-            m.TableKey = "Lift";
-            LinearNT l = m.gameObject.AddComponent<LinearNT>();
-            l.TableKey = "Lift";
-            l.MaxSpeed = 0.1f;
-            l.Pully = m;
-            l.Joint = m.gameObject.AddComponent<ConfigurableJoint>();
-            l.Joint.linearLimit = new SoftJointLimit { limit = 0.5f };
+            File.WriteAllText("lift.bundle", "Bench/Lift ConfigurableJoint linearLimit.limit=0.5\nBench/Lift MotorNT TableKey=Lift\n"
+                + "Bench/Lift LinearNT TableKey=Lift MaxSpeed=0.1 Joint=Bench/Lift Pully=Bench/Lift\n");
+            GameObject bench = (GameObject)new WWW("file://lift.bundle").assetBundle.LoadAllAssets(typeof(GameObject))[0];
+            LinearNT l = GameObject.Instantiate(bench, Vector3.zero, Quaternion.identity).transform.GetChild(0).GetComponent<LinearNT>();
             h.Until(() => l.Joint.targetPosition.y == 0.5f);
             Assert.Contains("Lift reached its max!", LogOut.ToLog());
             h.Robot.Set("n", "Lift", "-1");

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the engine's web request and asset bundle: reads a local bundle file in the text
- * format of the design (path, then a type name and member=value pairs) and gives its root objects
- * as prefabs, built outside the scene.
+ * format of the design (path, then a type name and member=value pairs, member.field=value for a
+ * field of a struct member) and gives its root objects as prefabs, built outside the scene.
  */
 using System;
 using System.Collections.Generic;
@@ -158,6 +158,11 @@ namespace UnityEngine
             if (target is GameObject go && name == "active")
             {
                 values.Add((line, typeof(bool), v => go.SetActive((bool)v), value));
+            }
+            else if (name.Split('.') is [string outer, string inner] && target.GetType().GetField(outer, flags) is FieldInfo m && m.FieldType.GetField(inner, flags) is FieldInfo mf)
+            {
+                // A field of a struct member: read the struct, set the field, write it back.
+                values.Add((line, mf.FieldType, v => { object box = m.GetValue(target); mf.SetValue(box, v); m.SetValue(target, box); }, value));
             }
             else if (target.GetType().GetField(name, flags) is FieldInfo f)
             {
