@@ -45,9 +45,8 @@ public class BallForce : MonoBehaviour
     {
         if (other.collider.tag == "WallsAndFloors")
         {
-            // Offset of the first contact point from the ball's centre; it is passed as the
-            // position argument of AddForceAtPosition.
-            Vector3 contactPosition = other.contacts[0].point - ballTransfrom.position;
+            // World position of the first contact point, where the push is applied.
+            Vector3 contactPosition = other.contacts[0].point;
             // Unit vector from the contact toward the centre, times forceToAdd; a floor contact
             // straight below with forceToAdd 5 gives (0, 5, 0).
             Vector3 reflectForce = (ballTransfrom.position - other.contacts[0].point).normalized * forceToAdd;

@@ -161,9 +161,11 @@ public class BundleManager : MonoBehaviour
             Player.unPilot();
         }else if (commands[0].Equals("delete"))
         {
-            // "delete" with no second word throws, since commands[1] is read without a length
-            // check.
-            if (commands[1].Equals("robot"))
+            if (commands.Length < 2)
+            {
+                LogOut.Print("Not enough params", true);
+            }
+            else if (commands[1].Equals("robot"))
             {
                 if (CurrentRobot != null)
                 {
@@ -185,8 +187,15 @@ public class BundleManager : MonoBehaviour
         }
         else if (commands[0].Equals("speed"))
         {
-            // float.Parse throws on non-numeric input or a missing argument.
-            Player.Speed = float.Parse(commands[1]);
+            float speed;
+            if (commands.Length >= 2 && float.TryParse(commands[1], out speed))
+            {
+                Player.Speed = speed;
+            }
+            else
+            {
+                LogOut.Print("Cant set speed, needs a number", true);
+            }
         }else if (commands[0].Equals("NT"))
         {
             NTval(commands);
@@ -254,7 +263,11 @@ public class BundleManager : MonoBehaviour
     void NTval(string[] com)
     {
         // The second word picks the type: n number, b bool, s string.
-        if (com[1].Equals("n"))
+        if (com.Length < 3)
+        {
+            LogOut.Print("Not enough params", true);
+        }
+        else if (com[1].Equals("n"))
         {
             NTNumber(com);
         }
@@ -507,14 +520,14 @@ public class BundleManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Replaces every '/' with '\\' and adds the file URL prefix.
+    /// On Windows replaces every '/' with '\\'; adds the file URL prefix.
     /// </summary>
     private string reverseSlash(string path)
     {
         string rev = "";
         for (int i = 0; i < path.Length; i++)
         {
-            if (path.ToCharArray()[i] == '/')
+            if (path.ToCharArray()[i] == '/' && RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
                 rev += "\\";
             }
@@ -553,6 +566,7 @@ public class BundleManager : MonoBehaviour
  
         if (www.error!=null)
         {
+            www.Dispose();
 
             // A failed load throws inside the coroutine, so the loaded flag for that kind stays
             // false.
@@ -560,6 +574,7 @@ public class BundleManager : MonoBehaviour
 
         }
         AssetBundle myLoadedAssetBundle = www.assetBundle;
+        www.Dispose();
         // Only GameObject assets are listed; each load appends, so the same bundle loaded twice
         // gives duplicate entries.
         UnityEngine.Object[] TheArray = myLoadedAssetBundle.LoadAllAssets(typeof(GameObject));

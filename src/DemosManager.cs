@@ -25,6 +25,7 @@ public class DemosManager : MonoBehaviour
 
     public void connectNetworkTable()
     {
+        i = 0;
         NetworkTable.SetClientMode();
         if (!UseLocalTable)
         {

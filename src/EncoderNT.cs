@@ -186,6 +186,6 @@ public class EncoderNT : NT
         
         Val.Clear();
         Rev.Clear();
-        Ref = Current;
+        Ref += Current;
     }
 }

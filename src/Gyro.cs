@@ -93,8 +93,8 @@ public class Gyro : NT
 	}
 	void ResetVal()
 	{
-		// Orientation values computed after this subtract this snapshot.
-		Ref = Orientation;
+		// Orientation is already measured from the old Ref, so adding it keeps Ref absolute.
+		Ref += Orientation;
 	}
 [Header("Displacement")]
 	//Disp

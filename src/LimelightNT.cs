@@ -61,7 +61,7 @@ public class LimelightNT : NT
         TableKey = "LimeLight";
         VerticalOff = TableKey + "-ty";
         HorizontalOff = TableKey + "-tx";
-        NumTargets = TableKey + "tv";
+        NumTargets = TableKey + "-tv";
         LightMode = TableKey + "-ledMode";
     }
     private void Update()

@@ -37,9 +37,8 @@ public static class LogOut
     {
         if (Logs.ContainsKey(Key))
         {
-            // The stored text already has its prefix, so the appended result gets a second prefix
-            // in front.
-            String store = Logs[Key] + Message;
+            // The stored prefix is dropped first, so Print puts only one in front.
+            String store = Logs[Key].Substring(Logs[Key].StartsWith(">ERROR: ") ? 8 : 1) + Message;
             Print(Key, store, Error);
 
         }

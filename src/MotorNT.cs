@@ -80,7 +80,7 @@ public class MotorNT : NT
 
         // The dead-band comes from the table key "<TableKey>-Thres" when connected, else 0.01;
         // inputs at or below it become 0.
-        float threshold = DemosManager.Instance.RobotNT != null
+        float threshold = DemosManager.Instance != null && DemosManager.Instance.RobotNT != null
             ? (float)DemosManager.Instance.RobotNT.GetNumber(TableKey + "-Thres", 0.01)
             : 0.01f;
         float Input = Mathf.Abs(InputVal) > threshold ? InputVal : 0; 
@@ -165,7 +165,10 @@ public class MotorNT : NT
         Debug.Log("Setting Rot to: "+Rot);
         for (int i = 0; i < WheelSkin.Length; i++)
         {
-            WheelSkin[i].transform.localRotation = Quaternion.Euler(Rot * Axis[i].x, Rot * Axis[i].y, Rot * Axis[i].z);
+            if (WheelSkin[i] != null)
+            {
+                WheelSkin[i].transform.localRotation = Quaternion.Euler(Rot * Axis[i].x, Rot * Axis[i].y, Rot * Axis[i].z);
+            }
         }
 
         if (Joint != null)

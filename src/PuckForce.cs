@@ -42,7 +42,7 @@ public class PuckForce : MonoBehaviour
     {
         if (other.collider.tag == "WallsAndFloors")
         {
-            Vector3 contactPosition = other.contacts[0].point - puckTransfrom.position;
+            Vector3 contactPosition = other.contacts[0].point;
             // Unit vector from the contact toward the centre, times forceToAdd; a wall contact
             // directly to the left with forceToAdd 3 gives (3, 0, 0).
             Vector3 reflectForce = (puckTransfrom.position - other.contacts[0].point).normalized * forceToAdd;

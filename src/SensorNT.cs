@@ -54,8 +54,8 @@ public class SensorNT : NT
                 Sdata = DataObj.StringData;
             }
             Hit = true;
-            // Measured to the hit object's origin, not to the hit point on its surface.
-            Dist = Vector3.Distance(transform.position, hit.transform.position);
+            // Measured to the hit point on the object's surface.
+            Dist = hit.distance;
         }
         else
         {

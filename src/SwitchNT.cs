@@ -6,6 +6,7 @@ public class SwitchNT : NT
 {
     public bool DefaltState;
     private bool SendState;
+    private int Inside;
     
     void Start()
     {
@@ -22,12 +23,16 @@ public class SwitchNT : NT
 
     private void OnTriggerEnter(Collider other)
     {
+        Inside++;
         SendState = !DefaltState;
     }
 
     private void OnTriggerExit(Collider other)
     {
-        // Any one collider leaving restores the default, even if others are still inside.
-        SendState = DefaltState;
+        // The default comes back only when the last collider inside has left.
+        if (--Inside == 0)
+        {
+            SendState = DefaltState;
+        }
     }
 }

@@ -259,9 +259,9 @@ public class AppTests
         LogOut.AddPrint("K", "y");
         LogOut.RemoveLog(-1);
         LogOut.RemoveLog(3);
-        Assert.Equal(">a\n>ERROR: a\n>>xy\n", LogOut.ToLog());
+        Assert.Equal(">a\n>ERROR: a\n>xy\n", LogOut.ToLog());
         LogOut.RemoveLog(0);
-        Assert.Equal(">ERROR: a\n>>xy\n", LogOut.ToLog());
+        Assert.Equal(">ERROR: a\n>xy\n", LogOut.ToLog());
     }
 
     [Fact]

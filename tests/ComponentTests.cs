@@ -169,6 +169,10 @@ public class ComponentTests
             h.Robot.Set("b", "GR", "true");
             Is(h, "GR", "false");
             Is(h, "GY", 0);
+            g.transform.rotation = Quaternion.Euler(0, 135, 0);
+            Is(h, "GY", 45);
+            h.Robot.Set("b", "GR", "true");
+            Is(h, "GY", 0);
             h.UI.SetState(1);
             h.Robot.Set("n", "GY", "5");
             h.Until(() => LogOut.ToLog().Contains("Rotational Error: (0.00, 5.00, 0.00)"));
@@ -183,7 +187,7 @@ public class ComponentTests
             LimelightNT l = Lime(out Light led);
             Target(2, 2);
             h.Until(() => !led.enabled);
-            Is(h, "LimeLighttv", 1);
+            Is(h, "LimeLight-tv", 1);
             Assert.True(Num(h, "LimeLight-tx") > 0.05);
             h.Robot.Set("n", "LimeLight-ledMode", "3");
             h.Until(() => l.Lights == LimelightNT.LightState.on);
@@ -236,6 +240,13 @@ public class ComponentTests
             Assert.True(Near(hinge.Configurable.targetRotation, hinge.Mimic.transform.rotation));
             w.SetRot(45);
             Assert.True(Near(w.WheelSkin[0].transform.localRotation, Quaternion.Euler(0, 45, 0)));
+            // Offline, with no manager, the keys drive the motor at half power.
+            DemosManager.Instance = null;
+            hinge.MaxSpeed = 4;
+            hinge.OfflineInput_Positive = KeyCode.K;
+            Input.Type("k");
+            h.Frames(1);
+            Assert.Equal(2f, hinge.Joint.motor.targetVelocity);
         }
     }
 
@@ -264,7 +275,7 @@ public class ComponentTests
             Sensor(g, "D", SensorNT.SendData.Distance);
             Sensor(g, "H", SensorNT.SendData.IsHit);
             Sensor(g, "S", SensorNT.SendData.StringData);
-            h.Until(() => h.Robot.Get("D") == "3" && h.Robot.Get("H") == "true" && h.Robot.Get("S") == "cone");
+            h.Until(() => h.Robot.Get("D") == "2.5" && h.Robot.Get("H") == "true" && h.Robot.Get("S") == "cone");
             UnityEngine.Object.Destroy(box.gameObject);
             h.Until(() => h.Robot.Get("D") == "-1" && h.Robot.Get("H") == "false");
         }
@@ -306,8 +317,12 @@ public class ComponentTests
             zone.size = new Vector3(2, 2, 2);
             Is(h, "Sw", "true");
             Rigidbody b = Body(0, 0, 0);
+            Rigidbody c = Body(0, 0, 0);
             Is(h, "Sw", "false");
             b.transform.position = new Vector3(5, 0, 0);
+            h.Frames(2);
+            Assert.False(h.Demos.RobotNT.GetBoolean("Sw", true));
+            c.transform.position = new Vector3(-5, 0, 0);
             Is(h, "Sw", "true");
         }
     }
@@ -472,7 +487,7 @@ public class ComponentTests
                 h.Frames(1, 0.2f);
                 Assert.Equal(Time.time % .5f < .25f, led.enabled);
             }
-            Is(h, "LimeLighttv", 2);
+            Is(h, "LimeLight-tv", 2);
             h.Until(() => Num(h, "LimeLight-tx") < -0.1);
             l.GetTargetBy = LimelightNT.TargetSort.Smallest;
             h.Until(() => Num(h, "LimeLight-tx") > 0.1);
@@ -499,10 +514,15 @@ public class ComponentTests
     {
         using (var h = new Harness(true, Run, "n Arm 0", "b ArmReset false"))
         {
-            Encoder("Arm").resetKey = "ArmReset";
+            EncoderNT e = Encoder("Arm");
+            e.resetKey = "ArmReset";
             Is(h, "Arm", 1024);
             h.Robot.Set("b", "ArmReset", "true");
             Is(h, "ArmReset", "false");
+            Is(h, "Arm", 0);
+            e.Tracker.transform.rotation = Quaternion.Euler(0, 135, 0);
+            Is(h, "Arm", 512);
+            h.Robot.Set("b", "ArmReset", "true");
             Is(h, "Arm", 0);
         }
     }

@@ -13,7 +13,7 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public class WWW : System.Collections.IEnumerator
+    public class WWW : System.Collections.IEnumerator, IDisposable
     {
         readonly string url;
         readonly string text;
@@ -60,6 +60,11 @@ namespace UnityEngine
         }
 
         public void Reset()
+        {
+        }
+
+        // The file is read when made, so nothing stays open.
+        public void Dispose()
         {
         }
     }
