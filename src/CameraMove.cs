@@ -36,7 +36,7 @@ public class CameraMove : MonoBehaviour
     /// <summary>
     /// Pilot mode flag, set by Pilot and cleared by unPilot.
     /// </summary>
-    bool Pi = false;
+    bool Piloting = false;
     /// <summary>
     /// Rotation captured in Start, restored by unPilot because pilot mode overwrites the rig's
     /// rotation.
@@ -55,12 +55,12 @@ public class CameraMove : MonoBehaviour
     public void Pilot()
     {
         Debug.Log("Pilot Act.");
-        Pi = true;
+        Piloting = true;
     }
 
     public void unPilot()
     {
-        Pi = false;
+        Piloting = false;
         // Clearing Head makes the next pilot session search the robot again.
         Head = null;
         transform.rotation = Rot;
@@ -106,8 +106,8 @@ public class CameraMove : MonoBehaviour
         }
         else
         {
-            Debug.Log(Pi.ToString());
-            if (!Pi)
+            Debug.Log(Piloting.ToString());
+            if (!Piloting)
             {
                 if (BundleManager.Instance.CurrentRobot != null)
                 {

@@ -20,12 +20,12 @@ public class DemosManager : MonoBehaviour
     public NetworkTable RobotNT;
     public bool EnablePause;
 
-    private int i;
+    private int TryConnectionLoops;
     private float LastFPGA;
 
     public void connectNetworkTable()
     {
-        i = 0;
+        TryConnectionLoops = 0;
         NetworkTable.SetClientMode();
         if (!UseLocalTable)
         {
@@ -70,10 +70,10 @@ public class DemosManager : MonoBehaviour
 
             // Counts up to MaxTryConnectionLoops frames of waiting; after that, a
             // still-disconnected table gives "Failed connection!" and clears RobotNT.
-            if (!NetworkTable.GetTable(Table).IsConnected && i < MaxTryConnectionLoops)
+            if (!NetworkTable.GetTable(Table).IsConnected && TryConnectionLoops < MaxTryConnectionLoops)
             {
                 LogOut.Print("Connecting to "+Table);
-                i++;
+                TryConnectionLoops++;
             }
             else if(NetworkTable.GetTable(Table).IsConnected)
             {
@@ -83,9 +83,9 @@ public class DemosManager : MonoBehaviour
                     LogOut.Print("Connected! Keys Avalable:");
                     if (RobotNT.GetKeys() != null)
                     {
-                        foreach (var VARIABLE in RobotNT.GetKeys())
+                        foreach (var Key in RobotNT.GetKeys())
                         {
-                            LogOut.Print(VARIABLE);
+                            LogOut.Print(Key);
                         }
                     }
                     else

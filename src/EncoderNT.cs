@@ -112,10 +112,7 @@ public class EncoderNT : NT
         }
        
     }
-    /// <summary>
-    /// Current here is the tick count passed in, not the field of the same name.
-    /// </summary>
-    void RunToTarget(float Target,float Current)
+    void RunToTarget(float Target,float CurrentTicks)
     {
         if (Motor!=null)
         {
@@ -126,7 +123,7 @@ public class EncoderNT : NT
             if (Out)
             {
                 // The logged error is in revolutions: (target − current) / ticks per revolution.
-                LogOut.AddPrint(TableKey + "-Pot", " Current: " + Current.ToString() + " Target: " + Target.ToString() + " Ticks: " + TicksPerRev.ToString() + " Error: " + ((Target - Current)/TicksPerRev).ToString());
+                LogOut.AddPrint(TableKey + "-Pot", " Current: " + CurrentTicks.ToString() + " Target: " + Target.ToString() + " Ticks: " + TicksPerRev.ToString() + " Error: " + ((Target - CurrentTicks)/TicksPerRev).ToString());
             }
         }
     }

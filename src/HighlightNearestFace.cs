@@ -66,7 +66,7 @@ public class HighlightNearestFace : MonoBehaviour
         if (nearest != null)
             target.SetFaceColor(nearest, Color.white);
 
-        int ff = target.faces.Length;
+        int faceCount = target.faces.Length;
 
         // this value represents the distance between a face normal and the
         // cube position.  we store the lowest value (nearest face) and 
@@ -77,7 +77,7 @@ public class HighlightNearestFace : MonoBehaviour
         // when distances tie.
         nearest = target.faces[0];								// initialize `nearest`
 
-        for (int i = 0; i < ff; i++)
+        for (int i = 0; i < faceCount; i++)
         {
             float d = Vector3.Distance(cubePosition, FaceCenter(target, target.faces[i]));
 

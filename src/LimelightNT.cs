@@ -190,8 +190,8 @@ public class LimelightNT : NT
     /// </summary>
     private LimeLightTarget GetAll(LimeLightTarget[] Targets)
     {
-        LimeLightTarget Largest = Targets[0];
-        Vector2 Sum = Largest.Pos;
+        LimeLightTarget First = Targets[0];
+        Vector2 Sum = First.Pos;
         for (int i = 1; i < Targets.Length; i++)
         {
             Sum.x += Targets[i].Pos.x;
@@ -199,8 +199,8 @@ public class LimelightNT : NT
         }
         Sum.x /= Targets.Length;
         Sum.y /= Targets.Length;
-        Largest.Pos = Sum;
-        return Largest;
+        First.Pos = Sum;
+        return First;
     }
     private void Process()
     {
@@ -290,7 +290,7 @@ public class LimelightNT : NT
                         {
                             // Adds each target once per scan, by Id; two targets with the same
                             // random Id count as one.
-                            if (CheckRepeat(LMT.Id, Seen))
+                            if (IsNew(LMT.Id, Seen))
                             {
                                 Seen.Add(LMT);
                             }
@@ -348,7 +348,7 @@ public class LimelightNT : NT
     /// <summary>
     /// Returns true when no listed target has this Id, meaning the target is new.
     /// </summary>
-    bool CheckRepeat(float Id, List<LimeLightTarget> Targets)
+    bool IsNew(float Id, List<LimeLightTarget> Targets)
     {
         for (int i = 0; i < Targets.Count; i++)
         {

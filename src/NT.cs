@@ -61,8 +61,8 @@ public class NT : MonoBehaviour
             bool Cont = DemosManager.Instance.RobotNT.ContainsKey(Key);
             if (!Cont)
             {
-                HashSet<string> OUt = DemosManager.Instance.RobotNT.GetKeys();
-                UnityEngine.Debug.LogWarning("Keys Avalable: " + string.Join(", ", OUt));
+                HashSet<string> Keys = DemosManager.Instance.RobotNT.GetKeys();
+                UnityEngine.Debug.LogWarning("Keys Avalable: " + string.Join(", ", Keys));
             }
             return Cont;
         }
