@@ -103,7 +103,7 @@ public class BundleManager : MonoBehaviour
         // there.
         for (int i = path.Length - 1; i > 0; i--)
         {
-            if (path.ToCharArray()[i] == '/')
+            if (path[i] == '/')
             {
                 index = i;
                 break;
@@ -118,7 +118,7 @@ public class BundleManager : MonoBehaviour
             {
                 // Empty lines and lines starting with '!' are skipped, so '!' works as a comment
                 // marker in Startup.txt.
-                if (Cmds[i].Length > 0 && Cmds[i].ToCharArray()[0] != '!')
+                if (Cmds[i].Length > 0 && Cmds[i][0] != '!')
                 {
                     ProcessCmd(Cmds[i]);
                 }
@@ -527,13 +527,13 @@ public class BundleManager : MonoBehaviour
         string rev = "";
         for (int i = 0; i < path.Length; i++)
         {
-            if (path.ToCharArray()[i] == '/' && RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
+            if (path[i] == '/' && RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
                 rev += "\\";
             }
             else
             {
-                rev += path.ToCharArray()[i];
+                rev += path[i];
             }
         }
         return GetFilePre() + rev;

@@ -119,7 +119,7 @@ public class EncoderNT : NT
             Motor.EncoderLinked = true;
             // Converts target ticks back to degrees, so 2048 ticks at 4096 per revolution is 180°,
             // negated when Reverse is set; TicksPerRev must be non-zero.
-            Motor.SetRot((Target / (float)TicksPerRev) * 360 * (Reverse ? -1 : 1));
+            Motor.SetRot((Target / TicksPerRev) * 360 * (Reverse ? -1 : 1));
             if (Out)
             {
                 // The logged error is in revolutions: (target − current) / ticks per revolution.

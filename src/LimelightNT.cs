@@ -228,14 +228,11 @@ public class LimelightNT : NT
                 
                 // The crosshair and target positions are both viewport coordinates from 0 to 1.
                 CrossHair.transform.position = Cam.ViewportToWorldPoint(new Vector3(CrossHairPos.x, CrossHairPos.y, Cam.nearClipPlane + .1f));
-                Vector2 Final = Vector2.zero;
                 // Offsets are in viewport units: a target at (0.7, 0.5) with the crosshair at
                 // (0.5, 0.5) gives Hoff 0.2 and Voff 0. With no targets or no camera, Hoff and
                 // Voff keep their last values.
-                Final.x = Hit.Pos.x - CrossHairPos.x;
-                Final.y = Hit.Pos.y - CrossHairPos.y;
-                Hoff = Final.x;
-                Voff = Final.y;
+                Hoff = Hit.Pos.x - CrossHairPos.x;
+                Voff = Hit.Pos.y - CrossHairPos.y;
 
                 if (DrawOut)
                 {

@@ -62,7 +62,7 @@ public class NT : MonoBehaviour
             if (!Cont)
             {
                 HashSet<string> Keys = DemosManager.Instance.RobotNT.GetKeys();
-                UnityEngine.Debug.LogWarning("Keys Avalable: " + string.Join(", ", Keys));
+                Debug.LogWarning("Keys Avalable: " + string.Join(", ", Keys));
             }
             return Cont;
         }

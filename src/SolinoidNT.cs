@@ -32,8 +32,6 @@ public class SolinoidNT : NT
 
     void ProcessInput(bool InputVal)
     {
-        bool Input = InputVal; 
-        
         // The joint setup is reapplied every frame, so Inspector edits to these fields are
         // overwritten.
         Joint.xMotion = ConfigurableJointMotion.Locked;
@@ -47,6 +45,6 @@ public class SolinoidNT : NT
         drive.positionDamper = 50;
         drive.positionSpring = 5000;
         Joint.yDrive = drive;
-        Joint.targetPosition = new Vector3( 0f, Input ? Max : Min , 0f);
+        Joint.targetPosition = new Vector3( 0f, InputVal ? Max : Min , 0f);
     }
 }
