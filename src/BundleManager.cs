@@ -207,11 +207,10 @@ public class BundleManager : MonoBehaviour
             SetScreen(commands);
         }else if (commands[0].Equals("copy"))
         {
-            // 1 maps to RunState.Copy and 0 to Sim, by enum order.
-            SetState(1);
+            SetState((int)RunState.Copy);
         }else if (commands[0].Equals("sim"))
         {
-            SetState(0);
+            SetState((int)RunState.Sim);
         }
         else if (commands[0].Equals("EnablePause"))
         {
