@@ -1,6 +1,6 @@
 /*
- * Jobs 1-8 (connection, pause, bundles, console, startup, UI, camera rig, on-screen log) through
- * the example's scene, then the rules they rest on.
+ * Connection, pause, bundles, console, startup, UI, camera rig and on-screen log through the
+ * example's scene, then the rules they rest on.
  */
 using System.IO;
 using SimpleFileBrowser;
@@ -31,7 +31,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job01_Connect_lists_keys_once_and_reconnects()
+    public void Connect_lists_keys_once_and_reconnects()
     {
         using (var h = new Harness(true, "n Arm 1"))
         {
@@ -60,7 +60,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job02_Pause_follows_the_robot_clock()
+    public void Pause_follows_the_robot_clock()
     {
         using (var h = new Harness(true, "n Clock 1"))
         {
@@ -78,7 +78,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job03_Robot_bundle_loads_lists_and_reloads_next_start()
+    public void Robot_bundle_loads_lists_and_reloads_next_start()
     {
         using (var h = new Harness(true))
         {
@@ -96,7 +96,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job04_Console_spawn_delete_NT_speed_screen_copy()
+    public void Console_spawn_delete_NT_speed_screen_copy()
     {
         using (var h = new Harness(true, "n Arm 5", "b On false"))
         {
@@ -121,7 +121,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job04_Console_help_clear_fields_move_sim_pause()
+    public void Console_help_clear_fields_move_sim_pause()
     {
         using (var h = new Harness(true))
         {
@@ -146,7 +146,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job05_Startup_runs_once_after_both_bundles_and_table()
+    public void Startup_runs_once_after_both_bundles_and_table()
     {
         using (var h = new Harness(true))
         {
@@ -164,7 +164,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job06_UI_state_and_menus()
+    public void UI_state_and_menus()
     {
         using (var h = new Harness(false))
         {
@@ -179,7 +179,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job07_Free_flight_look_zoom_pan_speed()
+    public void Free_flight_look_zoom_pan_speed()
     {
         using (var h = new Harness(false))
         {
@@ -207,7 +207,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job07_Rig_follows_Body_and_pilots()
+    public void Rig_follows_Body_and_pilots()
     {
         using (var h = new Harness(false))
         {
@@ -231,7 +231,7 @@ public class AppTests
     }
 
     [Fact]
-    public void Job08_Log_display_replaces_keyed_and_drops_oldest()
+    public void Log_display_replaces_keyed_and_drops_oldest()
     {
         using (var h = new Harness(true))
         {

@@ -1,6 +1,6 @@
 /*
- * Jobs 9-25: each component on an object made in code in the example's running scene, trading
- * values with the robot stand-in; then the rules those jobs rest on.
+ * Each component on an object made in code in the example's running scene, trading values with
+ * the robot stand-in; then the rules the components rest on.
  */
 using System;
 using System.Globalization;
@@ -102,7 +102,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job09_GetNTVal_reads_into_field_and_value()
+    public void GetNTVal_reads_into_field_and_value()
     {
         using (var h = new Harness(true, Run, "n Speed 2.5", "b On true", "s Name bob"))
         {
@@ -124,7 +124,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job10_PutNTVal_writes_typed_field()
+    public void PutNTVal_writes_typed_field()
     {
         using (var h = new Harness(true, Run, "n Out 0", "s Txt a"))
         {
@@ -140,7 +140,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job11_EncoderNT_publishes_ticks_and_drives_motor_in_copy_mode()
+    public void EncoderNT_publishes_ticks_and_drives_motor_in_copy_mode()
     {
         using (var h = new Harness(true, Run, "n Enc 0"))
         {
@@ -155,7 +155,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job12_Gyro_publishes_resets_and_logs_error_in_copy_mode()
+    public void Gyro_publishes_resets_and_logs_error_in_copy_mode()
     {
         using (var h = new Harness(true, Run, "n GX 0", "n GY 0", "n GZ 0", "b GR false"))
         {
@@ -180,7 +180,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job13_LimelightNT_finds_target_and_follows_led_mode()
+    public void LimelightNT_finds_target_and_follows_led_mode()
     {
         using (var h = new Harness(true, Run, "n LimeLight 0", "n LimeLight-ledMode 0"))
         {
@@ -198,7 +198,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job14_LinearNT_steps_joint_within_limit_and_above_zero()
+    public void LinearNT_steps_joint_within_limit_and_above_zero()
     {
         using (var h = new Harness(true, Run, "n Lift 1"))
         {
@@ -216,7 +216,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job15_MotorNT_drives_hinge_wheel_and_mimic()
+    public void MotorNT_drives_hinge_wheel_and_mimic()
     {
         using (var h = new Harness(true, Run, "n M 0.5"))
         {
@@ -251,7 +251,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job16_RotationNT_turns_object_by_value_times_axis()
+    public void RotationNT_turns_object_by_value_times_axis()
     {
         using (var h = new Harness(true, Run, "n R 90"))
         {
@@ -265,7 +265,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job17_SensorNT_publishes_distance_hit_and_info()
+    public void SensorNT_publishes_distance_hit_and_info()
     {
         using (var h = new Harness(true, Run, "n D 0", "b H false", "s S x"))
         {
@@ -282,7 +282,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job18_SolinoidNT_moves_to_max_or_min_from_table_or_key()
+    public void SolinoidNT_moves_to_max_or_min_from_table_or_key()
     {
         using (var h = new Harness(true, Run, "b P true"))
         {
@@ -305,7 +305,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job19_SwitchNT_flips_while_body_inside()
+    public void SwitchNT_flips_while_body_inside()
     {
         using (var h = new Harness(true, Run, "b Sw false"))
         {
@@ -328,7 +328,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job20_simPoint_publishes_global_and_local_position()
+    public void simPoint_publishes_global_and_local_position()
     {
         using (var h = new Harness(true, Run, "n PX 0", "n PY 0", "n PZ 0"))
         {
@@ -346,7 +346,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job21_virtualBool_shows_true_then_clears_key()
+    public void virtualBool_shows_true_then_clears_key()
     {
         using (var h = new Harness(true, Run, "b VB false"))
         {
@@ -363,7 +363,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job22_virtualPoint_draws_line_to_point_from_keys()
+    public void virtualPoint_draws_line_to_point_from_keys()
     {
         using (var h = new Harness(true, Run, "n VX 3", "n VY 4"))
         {
@@ -379,7 +379,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job23_PointCollider_counts_tagged_entries_and_label_faces_player()
+    public void PointCollider_counts_tagged_entries_and_label_faces_player()
     {
         using (var h = new Harness(false))
         {
@@ -401,7 +401,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job24_BallForce_and_PuckForce_start_randomly_and_bounce_off_walls()
+    public void BallForce_and_PuckForce_start_randomly_and_bounce_off_walls()
     {
         using (var h = new Harness(false))
         {
@@ -429,7 +429,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Job25_HighlightNearestFace_colours_only_nearest_face()
+    public void HighlightNearestFace_colours_only_nearest_face()
     {
         using (var h = new Harness(false))
         {
@@ -445,7 +445,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Rule_MotorNT_deadband_clamp_and_sign_change_brake()
+    public void MotorNT_deadband_clamp_and_sign_change_brake()
     {
         using (var h = new Harness(true, Run, "n Arm 0.5", "n Arm-Thres 0.2", "n W 0.5"))
         {
@@ -474,7 +474,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Rule_LimelightNT_blink_and_target_sort()
+    public void LimelightNT_blink_and_target_sort()
     {
         using (var h = new Harness(true, Run, "n LimeLight 0", "n LimeLight-ledMode 2"))
         {
@@ -497,7 +497,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Rule_SensorNT_defaults_when_nothing_in_range()
+    public void SensorNT_defaults_when_nothing_in_range()
     {
         using (var h = new Harness(true, Run, "b SB false", "n SD 0", "s SS x"))
         {
@@ -510,7 +510,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Rule_EncoderNT_reset_key_rezeroes_and_is_written_back()
+    public void EncoderNT_reset_key_rezeroes_and_is_written_back()
     {
         using (var h = new Harness(true, Run, "n Arm 0", "b ArmReset false"))
         {
@@ -528,7 +528,7 @@ public class ComponentTests
     }
 
     [Fact]
-    public void Rule_PutNTVal_missing_key_logs_error_and_writes_nothing()
+    public void PutNTVal_missing_key_logs_error_and_writes_nothing()
     {
         using (var h = new Harness(true, Run))
         {
